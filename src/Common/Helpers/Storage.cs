@@ -1,0 +1,65 @@
+namespace LANBERO.Mobile.Infrastructure.Common.Helpers
+{
+    /// <summary>
+    /// Thin wrappers over MAUI SecureStorage that reject blank keys and values.
+    /// </summary>
+    public static class Storage
+    {
+        /// <summary>
+        /// Returns null when nothing is stored.
+        /// </summary>
+        public static async Task<string?> GetToken()
+        {
+            return await SecureStorage.GetAsync("access_token");
+        }
+
+        public static async Task UpdateToken(string token)
+        {
+            if (string.IsNullOrWhiteSpace(token))
+                throw new ArgumentException("Value cannot be null or whitespace.", nameof(token));
+
+            await SecureStorage.SetAsync("access_token", token);
+        }
+
+        public static bool RemoveToken()
+        {
+            return SecureStorage.Remove("access_token");
+        }
+
+        public static async Task<string?> Get(string key)
+        {
+            if (string.IsNullOrWhiteSpace(key))
+                throw new ArgumentException("Value cannot be null or whitespace.", nameof(key));
+
+            return await SecureStorage.GetAsync(key);
+        }
+
+        public static async Task Store(string key, string value)
+        {
+            if (string.IsNullOrWhiteSpace(key))
+                throw new ArgumentException("Value cannot be null or whitespace.", nameof(key));
+
+            // Blank values are refused, so this cannot be used to clear a key; use Delete.
+            if (string.IsNullOrWhiteSpace(value))
+                throw new ArgumentException("Value cannot be null or whitespace.", nameof(value));
+
+            await SecureStorage.SetAsync(key, value);
+        }
+
+        public static bool Delete(string key)
+        {
+            if (string.IsNullOrWhiteSpace(key))
+                throw new ArgumentException("Value cannot be null or whitespace.", nameof(key));
+
+            return SecureStorage.Remove(key);
+        }
+
+        /// <summary>
+        /// Removes every secure entry, including the access token and the "hasAuth" flag.
+        /// </summary>
+        public static void Clear()
+        {
+            SecureStorage.RemoveAll();
+        }
+    }
+}

@@ -1,0 +1,34 @@
+using Android.Content.Res;
+using Android.Graphics.Drawables;
+using Microsoft.Maui.Controls.Compatibility.Platform.Android;
+using Microsoft.Maui.Graphics;
+using Microsoft.Maui.Handlers;
+
+namespace LANBERO.Mobile.Infrastructure
+{
+    /// <summary>
+    /// Mapper changes are global and last for the life of the app.
+    /// </summary>
+    public static class FormHandler
+    {
+        public static void RemoveBorders()
+        {
+            // Clears the drawable and makes both the background color and the tint transparent, so
+            // neither the underline nor a tint shows.
+            Microsoft.Maui.Handlers.EntryHandler.Mapper.AppendToMapping("Borderless", (handler, view) =>
+            {
+                handler.PlatformView.Background = null;
+                handler.PlatformView.SetBackgroundColor(Android.Graphics.Color.Transparent);
+                handler.PlatformView.BackgroundTintList = ColorStateList.ValueOf(Colors.Transparent.ToAndroid());
+            });
+
+            // Same treatment for Picker so it matches Entry.
+            Microsoft.Maui.Handlers.PickerHandler.Mapper.AppendToMapping("Borderless", (handler, view) =>
+            {
+                handler.PlatformView.Background = null;
+                handler.PlatformView.SetBackgroundColor(Android.Graphics.Color.Transparent);
+                handler.PlatformView.BackgroundTintList = ColorStateList.ValueOf(Colors.Transparent.ToAndroid());
+            });
+        }
+    }
+}
