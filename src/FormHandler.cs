@@ -17,17 +17,19 @@ namespace LANBERO.Mobile.Infrastructure
             // neither the underline nor a tint shows.
             Microsoft.Maui.Handlers.EntryHandler.Mapper.AppendToMapping("Borderless", (handler, view) =>
             {
-                handler.PlatformView.Background = null;
-                handler.PlatformView.SetBackgroundColor(Android.Graphics.Color.Transparent);
-                handler.PlatformView.BackgroundTintList = ColorStateList.ValueOf(Colors.Transparent.ToAndroid());
+                var platformView = (Android.Views.View)handler.PlatformView;
+                platformView.Background = null;
+                platformView.SetBackgroundColor(Android.Graphics.Color.Transparent);
+                platformView.BackgroundTintList = ColorStateList.ValueOf(Colors.Transparent.ToAndroid());
             });
 
             // Same treatment for Picker so it matches Entry.
             Microsoft.Maui.Handlers.PickerHandler.Mapper.AppendToMapping("Borderless", (handler, view) =>
             {
-                handler.PlatformView.Background = null;
-                handler.PlatformView.SetBackgroundColor(Android.Graphics.Color.Transparent);
-                handler.PlatformView.BackgroundTintList = ColorStateList.ValueOf(Colors.Transparent.ToAndroid());
+                var platformView = (Android.Views.View)handler.PlatformView;
+                platformView.Background = null;
+                platformView.SetBackgroundColor(Android.Graphics.Color.Transparent);
+                platformView.BackgroundTintList = ColorStateList.ValueOf(Colors.Transparent.ToAndroid());
             });
         }
     }

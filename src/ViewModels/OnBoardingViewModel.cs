@@ -3,7 +3,6 @@ using CommunityToolkit.Mvvm.Input;
 using Microsoft.Extensions.DependencyInjection;
 using LANBERO.Mobile.Infrastructure.Common.Interfaces;
 using LANBERO.Mobile.Infrastructure.Controls.Models;
-using LANBERO.Mobile.Infrastructure.View.Identity;
 
 namespace LANBERO.Mobile.Infrastructure.ViewModels;
 

@@ -39,7 +39,7 @@ public partial class HomePage : ContentPage
     private async void OnCounterClicked(object? sender, EventArgs e)
     {
         await AppInit.SignOut();
-        var currentApp = Application.Current;
+        var currentApp = Microsoft.Maui.Controls.Application.Current;
         // Sign-out completes first so the start page loads signed out.
         var page = await AppInit.OnLoadPage(serviceProvider, null);
         // Replacing MainPage drops this page and its navigation stack.

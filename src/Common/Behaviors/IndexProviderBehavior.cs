@@ -39,7 +39,7 @@ public sealed class IndexProviderBehavior : Behavior<View>
         _view = null;
     }
 
-    private void OnParentChanged(object? sender, EventArgs e)
+    private void OnParentChanged(object? sender, System.EventArgs e)
     {
         SetupIndex();
     }

@@ -3,7 +3,6 @@ using System.IdentityModel.Tokens.Jwt;
 using LANBERO.Mobile.Application.UseCases.api.UserAuthentication.Commands;
 using LANBERO.Mobile.Infrastructure.Common.Helpers;
 using LANBERO.Shared.Models;
-using AppInit = LANBERO.Mobile.App.AppInitializer;
 
 namespace LANBERO.Mobile.Infrastructure.Common.Services
 {

@@ -2,7 +2,6 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using MediatR;
 using LANBERO.Mobile.Infrastructure.Common.Validation;
-using LANBERO.Mobile.Infrastructure.View.Identity;
 
 namespace LANBERO.Mobile.Infrastructure.ViewModels.Identity;
 

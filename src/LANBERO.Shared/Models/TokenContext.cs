@@ -1,0 +1,7 @@
+namespace LANBERO.Shared.Models
+{
+    public class TokenContext
+    {
+        public string Token { get; set; }
+    }
+}
