@@ -66,6 +66,14 @@ namespace LANBERO.Mobile.Infrastructure
 
         public static MauiAppBuilder RegisterViewModels(this MauiAppBuilder builder, params Assembly[] assemblies)
         {
+            var viewModelTypes = assemblies
+                .SelectMany(a => a.GetTypes())
+                .Where(t => t.IsClass && t.Name.EndsWith("ViewModel", StringComparison.OrdinalIgnoreCase));
+
+            foreach (var viewModelType in viewModelTypes)
+            {
+                builder.Services.AddTransient(viewModelType);
+            }
 
             return builder;
         }

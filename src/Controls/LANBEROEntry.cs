@@ -376,13 +376,20 @@ public partial class LANBEROEntry : Border
             }
         });
 
-        // Stays hidden because IsVisible is never changed, even though the first error is bound
-        // into its text.
+        // Hidden until EntryText.IsValid turns false; it then shows the first error.
         Label errorLabel = new Label
         {
             IsVisible = false,
             Padding = new Thickness(5, 0)
         };
+        errorLabel.Triggers.Add(new DataTrigger(typeof(Label))
+        {
+            Binding = new Binding($"{nameof(EntryText)}.{nameof(EntryText.IsValid)}", source: this, mode: BindingMode.Default),
+            Value = false,
+            Setters = {
+                new Setter { Property = IsVisibleProperty, Value = true }
+            }
+        });
         errorLabel.SetBinding(Label.TextProperty, new Binding
         {
             Path = $"{nameof(EntryText)}.{nameof(EntryText.Errors)}",

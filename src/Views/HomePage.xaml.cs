@@ -27,6 +27,9 @@ public partial class HomePage : ContentPage
             // there.
             Container!.Children.Add(tabItem.Content);
         }
+
+        homePageTabService.OnNavigate += HomePageTabServiceOnOnNavigate;
+        homePageTabService.NavigateToDefaultPage();
     }
 
 

@@ -38,5 +38,7 @@ public class TokenRefreshWorker : Worker
 
     private async Task RefreshTokenAsync()
     {
+        // GetTokenAsync refreshes an expired token and stores the new one.
+        await AppInit.ServiceProvider.GetRequiredService<TokenService>().GetTokenAsync();
     }
 }

@@ -1,7 +1,10 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using MediatR;
+using LANBERO.Mobile.Application.UseCases.api.UserAuthentication.Commands;
+using LANBERO.Mobile.Infrastructure.Common.Exceptions;
 using LANBERO.Mobile.Infrastructure.Common.Validation;
+using LANBERO.Mobile.Infrastructure.Common.Validation.Rules;
 
 namespace LANBERO.Mobile.Infrastructure.ViewModels.Identity;
 
@@ -28,6 +31,16 @@ public partial class RegisterViewModel : ObservableObject
         )
     {
         this.sender = sender;
+
+        AddValidations();
+    }
+
+    private void AddValidations()
+    {
+        FirstName.Validations.Add(new IsNotNullOrEmptyRule<string> { ValidationMessage = "First name is required." });
+        LastName.Validations.Add(new IsNotNullOrEmptyRule<string> { ValidationMessage = "Last name is required." });
+        Email.Validations.Add(new IsNotNullOrEmptyRule<string> { ValidationMessage = "Email is required." });
+        Email.Validations.Add(new EmailRule<string> { ValidationMessage = "Please check email format" });
     }
 
     [RelayCommand]
@@ -40,5 +53,28 @@ public partial class RegisterViewModel : ObservableObject
     [RelayCommand]
     async Task Signup()
     {
+        try
+        {
+            // All three fields are validated first, so each shows its own message.
+            var v1 = FirstName.Validate();
+            var v2 = LastName.Validate();
+            var v3 = Email.Validate();
+
+            if (!(v1 && v2 && v3))
+                return;
+
+            await sender.Send(new RegisterUserCommand(FirstName.Value, LastName.Value, Email.Value), CancellationToken.None);
+
+            if (GoToLoginPage is not null)
+                await GoToLoginPage.Invoke();
+        }
+        catch (InternetConnectionException)
+        {
+            await Microsoft.Maui.Controls.Application.Current?.MainPage?.DisplayAlert("Sign Up", "There seems to be an internet issue, please try again.", "Close")!;
+        }
+        catch (Exception)
+        {
+            await Microsoft.Maui.Controls.Application.Current?.MainPage?.DisplayAlert("Sign Up", "Unable to sign up, please try again or ensure you do not already have an account.", "Close")!;
+        }
     }
 }

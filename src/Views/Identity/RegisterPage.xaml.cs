@@ -24,6 +24,8 @@ public partial class RegisterPage : ContentPage
         HideSoftInputOnTapped = true;
 
         viewModel.GoToLoginPage += ViewModelOnGoToLoginPage;
+        keyboardHelper.KeyboardShown += OnKeyboardShown;
+        keyboardHelper.KeyboardHidden += OnKeyboardHidden;
     }
 
     /// <summary>

@@ -16,6 +16,8 @@ namespace LANBERO.Mobile.Application.UseCases.api.UserAuthentication.Commands
 
     public record LoginUserCommand(string UserName, string Password) : IRequest<TokenContext>;
 
+    public record RegisterUserCommand(string FirstName, string LastName, string Email) : IRequest;
+
     public record RefreshTokenCommand(string RefreshToken) : IRequest<TokenContext>;
 
     public record ForgotPasswordCommand(string Email) : IRequest;
@@ -40,6 +42,12 @@ namespace LANBERO.Mobile.Application.UseCases.api.UserAuthentication.Commands
 
         public Task<TokenContext> Handle(RefreshTokenCommand request, CancellationToken cancellationToken) =>
             httpClientService.PostAsync<TokenContext>(UserAuthenticationApi.ClientName, UserAuthenticationApi.Action("RefreshToken"), request, Headers, cancellationToken);
+    }
+
+    public class RegisterUserCommandHandler(IHttpClientService httpClientService) : IRequestHandler<RegisterUserCommand>
+    {
+        public Task Handle(RegisterUserCommand request, CancellationToken cancellationToken) =>
+            httpClientService.PostAsync(UserAuthenticationApi.ClientName, UserAuthenticationApi.Action("Register"), request, cancellationToken: cancellationToken);
     }
 
     public class ForgotPasswordCommandHandler(IHttpClientService httpClientService) : IRequestHandler<ForgotPasswordCommand>
