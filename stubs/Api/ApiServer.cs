@@ -49,7 +49,7 @@ public static class ApiServer
             }
 
             var code = RandomNumberGenerator.GetInt32(10000).ToString("D4");
-            accounts.Outbox[request.Email!] = code;
+            accounts.Outbox.Enqueue((request.Email!, code));
             Console.WriteLine($"code for {request.Email}: {code}");
             return Results.Ok();
         });
@@ -77,7 +77,7 @@ public class User
     public string? Password { get; set; }
 }
 
-/// <summary>The users by email, the last code mailed to each, and the token key.</summary>
+/// <summary>The users by email, the codes mailed, and the token key.</summary>
 public class Accounts
 {
     private readonly SymmetricSecurityKey _key = new(RandomNumberGenerator.GetBytes(32));
@@ -85,11 +85,11 @@ public class Accounts
 
     public ConcurrentDictionary<string, User> Users { get; } = new(StringComparer.OrdinalIgnoreCase);
 
-    /// <summary>The last code mailed to each email.</summary>
-    public ConcurrentDictionary<string, string> Outbox { get; } = new(StringComparer.OrdinalIgnoreCase);
+    /// <summary>Every code mailed, oldest first.</summary>
+    public ConcurrentQueue<(string Email, string Code)> Outbox { get; } = new();
 
     public bool IsLastCode(string? email, string? code) =>
-        email is not null && Outbox.TryGetValue(email, out var mailed) && mailed == code;
+        code is not null && Outbox.LastOrDefault(mail => string.Equals(mail.Email, email, StringComparison.OrdinalIgnoreCase)).Code == code;
 
     /// <summary>A token for the email; a negative lifetime gives one that has already expired.</summary>
     public string IssueToken(string email, TimeSpan lifetime)
