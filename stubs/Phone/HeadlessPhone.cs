@@ -81,16 +81,17 @@ public sealed class HeadlessPhone
     public async Task Tap(string text)
     {
         var visible = Visible(Page).ToList();
+        VisualElement tapped;
         ICommand? command;
         if (visible.OfType<Button>().FirstOrDefault(b => b.Text == text) is { } button)
         {
             ((IButton)button).Clicked();
-            command = button.Command;
+            (tapped, command) = (button, button.Command);
         }
         else if (visible.OfType<ImageButton>().FirstOrDefault(b => (b.Source as FileImageSource)?.File == text) is { } imageButton)
         {
             ((IButton)imageButton).Clicked();
-            command = imageButton.Command;
+            (tapped, command) = (imageButton, imageButton.Command);
         }
         else
         {
@@ -105,12 +106,17 @@ public sealed class HeadlessPhone
             var view = element as View ?? throw new InvalidOperationException($"\"{text}\" cannot be tapped.");
             var tap = view.GestureRecognizers.OfType<TapGestureRecognizer>().First();
             SendTapped.Invoke(tap, [view, null]);
-            command = tap.Command;
+            (tapped, command) = (view, tap.Command);
         }
 
         if (command is IAsyncRelayCommand { ExecutionTask: { } running })
         {
             await running;
+            // The command enables its button again from its own continuation, which may come later.
+            for (var wait = 0; !tapped.IsEnabled && wait < 100; wait++)
+            {
+                await Task.Delay(10);
+            }
         }
     }
 
