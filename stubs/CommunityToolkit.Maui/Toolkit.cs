@@ -9,15 +9,12 @@ namespace CommunityToolkit.Maui.Core
 {
     public enum StatusBarStyle
     {
-        Default,
-        LightContent,
         DarkContent
     }
 
     public enum ToastDuration
     {
-        Short,
-        Long
+        Short
     }
 }
 

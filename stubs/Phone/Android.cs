@@ -64,15 +64,12 @@ namespace Android.Views.InputMethods
 {
     public enum ShowFlags
     {
-        Implicit = 1,
         Forced = 2
     }
 
     public enum HideSoftInputFlags
     {
-        None = 0,
-        ImplicitOnly = 1,
-        NotAlways = 2
+        None = 0
     }
 
     /// <summary>The soft keyboard: it keeps whether it is shown.</summary>
@@ -207,8 +204,7 @@ namespace AndroidX.Work
 
     public enum ExistingPeriodicWorkPolicy
     {
-        Keep,
-        Replace
+        Keep
     }
 
     /// <summary>Keeps unique periodic work by name and runs its worker once each interval.</summary>

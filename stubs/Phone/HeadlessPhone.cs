@@ -19,14 +19,15 @@ public sealed class HeadlessPhone
 
     private readonly MauiContext _context;
     private readonly Window _window;
+    private TextWriter _output;
 
     private HeadlessPhone(MauiApp mauiApp, TextWriter output)
     {
-        Output = output;
+        _output = output;
         _context = new MauiContext(new PhoneServices(mauiApp.Services, ShowAlert));
-        Application = (Microsoft.Maui.Controls.Application)mauiApp.Services.GetRequiredService<IApplication>();
-        Application.Handler = new HeadlessElementHandler(_context);
-        _window = (Window)((IApplication)Application).CreateWindow(new ActivationState(_context));
+        var application = (Microsoft.Maui.Controls.Application)mauiApp.Services.GetRequiredService<IApplication>();
+        application.Handler = new HeadlessElementHandler(_context);
+        _window = (Window)((IApplication)application).CreateWindow(new ActivationState(_context));
         _window.Handler = new HeadlessElementHandler(_context);
         _window.PropertyChanged += (_, e) =>
         {
@@ -38,10 +39,6 @@ public sealed class HeadlessPhone
         GiveHandler(_window.Page);
         ((IWindow)_window).Created();
     }
-
-    public Microsoft.Maui.Controls.Application Application { get; }
-
-    public TextWriter Output { get; set; }
 
     /// <summary>The alerts shown so far, each as "title: message".</summary>
     public List<string> Alerts { get; } = [];
@@ -161,7 +158,7 @@ public sealed class HeadlessPhone
     /// <summary>Reads lines "tap TEXT", "type NAME TEXT", "offline", "online" and "quit", showing the page after each.</summary>
     public void Run(TextReader input, TextWriter output)
     {
-        Output = output;
+        _output = output;
         output.WriteLine(Screen());
         while (input.ReadLine() is { } line && line.Trim() != "quit")
         {
@@ -244,7 +241,7 @@ public sealed class HeadlessPhone
     private Task<bool> ShowAlert(Page page, AlertArguments alert)
     {
         Alerts.Add($"{alert.Title}: {alert.Message}");
-        Output.WriteLine($"[alert] {alert.Title}: {alert.Message} [{alert.Cancel}]");
+        _output.WriteLine($"[alert] {alert.Title}: {alert.Message} [{alert.Cancel}]");
         return Task.FromResult(false);
     }
 

@@ -1,8 +1,10 @@
 using LANBERO.Mobile.Infrastructure;
 using LANBERO.Mobile.Infrastructure.Common.Helpers;
+using LANBERO.Mobile.Infrastructure.Controls;
 using LANBERO.Mobile.Infrastructure.ViewModels.Identity;
 using LANBERO.Mobile.Infrastructure.Views;
 using LANBERO.Mobile.Infrastructure.Views.Identity;
+using Microsoft.Maui.Graphics;
 using Microsoft.Maui.Networking;
 using Phone;
 
@@ -32,10 +34,13 @@ public class SignInTests(ApiFixture fixture)
         Assert.Contains("Email is required.", phone.Screen());
         Assert.Contains("Password is required.", phone.Screen());
         Assert.Empty(phone.Alerts);
+        var userNameBorder = phone.Page.FindByName<LANBEROEntry>("UserName").GetVisualTreeDescendants().OfType<Border>().Skip(1).First();
+        Assert.Equal(Colors.Red, ((SolidColorBrush)userNameBorder.Stroke).Color);
 
         phone.Type("UserName", email);
         phone.Type("Password", "Wrong1");
         Assert.DoesNotContain("Email is required.", phone.Screen());
+        Assert.Equal(Colors.Silver, ((SolidColorBrush)userNameBorder.Stroke).Color);
         await phone.Tap("Login to app");
         Assert.Equal(["Login: Unable to login please try again or ensure you have an existing account."], phone.Alerts);
         Assert.IsType<LoginPage>(phone.Page);
@@ -77,11 +82,17 @@ public class SignInTests(ApiFixture fixture)
         using var console = new ConsoleCapture();
 
         await phone.Tap("Create Account");
+        await phone.Tap("Sign In");
+        Assert.IsType<LoginPage>(phone.Page);
+        await phone.Tap("Create Account");
         await phone.Tap("Sign Up");
         Assert.Contains("First name is required.", phone.Screen());
-        phone.Type("Email", email);
+        phone.Type("Email", fixture.AddUser());
         phone.Type("FirstName", "Ada");
         phone.Type("LastName", "Lovelace");
+        await phone.Tap("Sign Up");
+        Assert.Equal(["Sign Up: Unable to sign up, please try again or ensure you do not already have an account."], phone.Alerts);
+        phone.Type("Email", email);
         await phone.Tap("Sign Up");
         Assert.IsType<LoginPage>(phone.Page);
         Assert.Null(fixture.Accounts.Users[email].Password);
@@ -93,7 +104,7 @@ public class SignInTests(ApiFixture fixture)
         Assert.Contains("[toast] Reset code sent", console.Text);
 
         await phone.Tap("Verify Now");
-        Assert.Equal(["Verify Code: Enter verification code"], phone.Alerts);
+        Assert.Equal("Verify Code: Enter verification code", phone.Alerts[^1]);
 
         await phone.Tap("Resend Code");
         var codes = fixture.Accounts.Outbox.Where(m => m.Email == email).Select(m => m.Code).ToList();
