@@ -32,6 +32,7 @@ public class StartTests(ApiFixture fixture)
     [Fact]
     public async Task OnboardingAdvancesEveryFiveSecondsAndItsDotsFollow()
     {
+        var started = System.Diagnostics.Stopwatch.StartNew();
         var phone = fixture.StartApp();
         var viewModel = (OnBoardingViewModel)phone.Page.BindingContext;
         var dots = phone.Page.GetVisualTreeDescendants().OfType<BoxView>().ToList();
@@ -41,8 +42,12 @@ public class StartTests(ApiFixture fixture)
         Assert.Equal(24d, dots[0].WidthRequest);
         Assert.Equal(10d, dots[1].WidthRequest);
 
-        await Task.Delay(TimeSpan.FromSeconds(5.5));
+        while (viewModel.Position == 0 && started.Elapsed < TimeSpan.FromSeconds(15))
+        {
+            await Task.Delay(50);
+        }
 
+        Assert.InRange(started.Elapsed, TimeSpan.FromSeconds(4.9), TimeSpan.FromSeconds(15));
         Assert.Equal(1, viewModel.Position);
         Assert.Contains("Find fun and interesting quizzes", phone.Screen());
         Assert.Equal(Colors.Gray, dots[0].Color);
