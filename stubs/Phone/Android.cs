@@ -158,8 +158,12 @@ namespace AndroidX.Work
     {
     }
 
-    public abstract class Worker(Context context, WorkerParameters workerParams)
+    public abstract class Worker
     {
+        protected Worker(Context context, WorkerParameters workerParams)
+        {
+        }
+
         public abstract Result DoWork();
 
         public abstract class Result
