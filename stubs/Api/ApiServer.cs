@@ -27,18 +27,19 @@ public static class ApiServer
         builder.Services.AddSingleton<Accounts>();
         var app = builder.Build();
         var api = app.MapGroup("api/UserAuthentication");
+        TimeSpan Lifetime(IConfiguration configuration) => configuration.GetValue("TokenLifetime", TimeSpan.FromHours(1));
 
         api.MapPost("Register", (RegisterRequest request, Accounts accounts) =>
             accounts.Users.TryAdd(request.Email, new User()) ? Results.Ok() : Results.Conflict());
 
         api.MapPost("Login", (LoginRequest request, Accounts accounts, IConfiguration configuration) =>
             accounts.Users.TryGetValue(request.UserName ?? string.Empty, out var user) && user.Password is not null && user.Password == request.Password
-                ? Results.Ok(new { token = accounts.IssueToken(request.UserName!, configuration.GetValue("TokenLifetime", TimeSpan.FromHours(1))) })
+                ? Results.Ok(new { token = accounts.IssueToken(request.UserName!, Lifetime(configuration)) })
                 : Results.Unauthorized());
 
         api.MapPost("RefreshToken", (RefreshTokenRequest request, Accounts accounts, IConfiguration configuration) =>
             accounts.ReadOwnToken(request.RefreshToken) is { } email
-                ? Results.Ok(new { token = accounts.IssueToken(email, configuration.GetValue("TokenLifetime", TimeSpan.FromHours(1))) })
+                ? Results.Ok(new { token = accounts.IssueToken(email, Lifetime(configuration)) })
                 : Results.Unauthorized());
 
         api.MapPost("ForgotPassword", (ForgotPasswordRequest request, Accounts accounts) =>
@@ -94,12 +95,14 @@ public class Accounts
     /// <summary>A token for the email; a negative lifetime gives one that has already expired.</summary>
     public string IssueToken(string email, TimeSpan lifetime)
     {
-        var expires = DateTime.UtcNow + lifetime;
+        var now = DateTime.UtcNow;
+        var expires = now + lifetime;
+        var issued = lifetime > TimeSpan.Zero ? now : expires.AddMinutes(-1);
         return _tokens.CreateEncodedJwt(new SecurityTokenDescriptor
         {
             Subject = new ClaimsIdentity([new Claim("unique_name", email), new Claim("jti", Guid.NewGuid().ToString())]),
-            NotBefore = lifetime > TimeSpan.Zero ? DateTime.UtcNow : expires.AddMinutes(-1),
-            IssuedAt = lifetime > TimeSpan.Zero ? DateTime.UtcNow : expires.AddMinutes(-1),
+            NotBefore = issued,
+            IssuedAt = issued,
             Expires = expires,
             SigningCredentials = new SigningCredentials(_key, SecurityAlgorithms.HmacSha256)
         });
