@@ -10,16 +10,16 @@ namespace LANBERO.Mobile.Infrastructure.Controls;
 public partial class LANBEROEntry : Border
 {
     /// <summary>
-    /// The default ValidatableObject is a single instance created once for this property, so every
-    /// control left unbound shares it until EntryText is set.
+    /// Each control left unbound gets its own ValidatableObject until EntryText is set.
     /// </summary>
     public static readonly BindableProperty EntryTextProperty =
         BindableProperty.Create(
             nameof(EntryText),
             typeof(ValidatableObject<string>),
             typeof(LANBEROEntry),
-            new ValidatableObject<string>(),
-            BindingMode.TwoWay);
+            null,
+            BindingMode.TwoWay,
+            defaultValueCreator: _ => new ValidatableObject<string>());
 
     public ValidatableObject<string> EntryText
     {
@@ -28,18 +28,18 @@ public partial class LANBEROEntry : Border
     }
     
     /// <summary>
-    /// The default collection is created once and shared by every instance; SetDisplay indexes
-    /// Columns[0] and Columns[1], so an empty collection throws when the constructor calls
-    /// SetDisplay.
+    /// Each instance gets its own two columns by default; SetDisplay indexes Columns[0] and
+    /// Columns[1], so a collection assigned here needs at least two definitions.
     /// </summary>
     public static readonly BindableProperty ColumnsProperty =
         BindableProperty.Create(
             nameof(Columns),
             typeof(ColumnDefinitionCollection),
             typeof(LANBEROEntry),
-            new ColumnDefinitionCollection(),
+            null,
             BindingMode.OneWay,
-            propertyChanged: SetColumns);
+            propertyChanged: SetColumns,
+            defaultValueCreator: _ => new ColumnDefinitionCollection(new ColumnDefinition(GridLength.Star), new ColumnDefinition(GridLength.Auto)));
 
     public ColumnDefinitionCollection Columns
     {

@@ -20,14 +20,13 @@ public partial class LANBEROEntry234 : Border
           new ColumnDefinition(GridLength.Auto)));
 
     /// <summary>
-    /// The default ValidatableObject is created once and shared by every instance that never binds
-    /// EntryText, so such instances validate and mutate the same object.
+    /// Each instance that never binds EntryText gets its own ValidatableObject.
     /// </summary>
     public static readonly BindableProperty EntryTextProperty = BindableProperty.Create(
         propertyName: nameof(EntryText),
         returnType: typeof(ValidatableObject<string>),
         declaringType: typeof(LANBEROEntry234),
-        defaultValue: new ValidatableObject<string>(),
+        defaultValueCreator: _ => new ValidatableObject<string>(),
         defaultBindingMode: BindingMode.TwoWay);
 
     public static readonly BindableProperty IsValidProperty = BindableProperty.Create(
@@ -42,7 +41,8 @@ public partial class LANBEROEntry234 : Border
         returnType: typeof(string),
         declaringType: typeof(LANBEROEntry234),
         defaultValue: string.Empty,
-        defaultBindingMode: BindingMode.TwoWay);
+        defaultBindingMode: BindingMode.TwoWay,
+        propertyChanged: SetText);
     
     public static readonly BindableProperty IconNameProperty = BindableProperty.Create(
         propertyName: nameof(IconName),
@@ -102,10 +102,8 @@ public partial class LANBEROEntry234 : Border
 
     public LANBEROEntry234()
     {
-        // Every binding built below without an explicit Source resolves against this instance, so
-        // self-binding here must stay ahead of those SetBinding calls or they would target
-        // whatever context a parent page supplies.
-        BindingContext = this;
+        // Every binding built below names this instance as its Source, so the control's own
+        // BindingContext stays the page's and the page's bindings on it resolve there.
         StrokeThickness = 0;
 
         var borderControl = new Border
@@ -145,7 +143,7 @@ public partial class LANBEROEntry234 : Border
         };
         icon.SetBinding(
             Image.IsVisibleProperty,
-            new Binding(nameof(ShowIcon), BindingMode.OneWay));
+            new Binding(nameof(ShowIcon), BindingMode.OneWay, source: this));
         controlGrid.Add(icon, 1, 0);
         icon.Behaviors.Add(
             new CommunityToolkit.Maui.Behaviors.IconTintColorBehavior
@@ -165,16 +163,16 @@ public partial class LANBEROEntry234 : Border
         };
         entry.SetBinding(
             Entry.PlaceholderProperty,
-            new Binding(nameof(Placeholder), BindingMode.OneWay));
+            new Binding(nameof(Placeholder), BindingMode.OneWay, source: this));
         entry.SetBinding(
             Entry.IsPasswordProperty,
-            new Binding(nameof(IsPassword), BindingMode.OneWay));
+            new Binding(nameof(IsPassword), BindingMode.OneWay, source: this));
         entry.SetBinding(
             Entry.KeyboardProperty,
-            new Binding(nameof(Keyboard), BindingMode.OneWay));
+            new Binding(nameof(Keyboard), BindingMode.OneWay, source: this));
         entry.SetBinding(
             Entry.TextProperty,
-            new Binding(nameof(Text), BindingMode.TwoWay));
+            new Binding(nameof(Text), BindingMode.TwoWay, source: this));
         controlGrid.Add(entry, 0, 0);
 
         // Each TextChanged event runs ValidateCommand, so validation state follows every keystroke
@@ -185,7 +183,7 @@ public partial class LANBEROEntry234 : Border
         };
         validateBehavior.SetBinding(
             CommunityToolkit.Maui.Behaviors.EventToCommandBehavior.CommandProperty,
-            new Binding(nameof(ValidateCommand)));
+            new Binding(nameof(ValidateCommand), source: this));
         entry.Behaviors.Add(validateBehavior);
 
         // The red stroke follows EntryText.IsValid, not this control's IsValid property; it
@@ -193,7 +191,7 @@ public partial class LANBEROEntry234 : Border
         borderControl.Triggers.Add(
             new DataTrigger(typeof(Border))
             {
-                Binding = new Binding($"{nameof(EntryText)}.IsValid"),
+                Binding = new Binding($"{nameof(EntryText)}.IsValid", source: this),
                 Value = false,
                 Setters =
                 {
@@ -205,16 +203,30 @@ public partial class LANBEROEntry234 : Border
                 },
             });
 
-        // The error label starts hidden and nothing shown here makes it visible, so its text from
-        // the first error stays off screen.
+        // The error label starts hidden and shows the first error while EntryText.IsValid is false.
         var labelValidation = new Label
         {
             IsVisible = false,
             Padding = new Thickness(5, 0),
         };
+        labelValidation.Triggers.Add(
+            new DataTrigger(typeof(Label))
+            {
+                Binding = new Binding($"{nameof(EntryText)}.IsValid", source: this),
+                Value = false,
+                Setters =
+                {
+                    new Setter()
+                    {
+                        Property = Label.IsVisibleProperty,
+                        Value = true,
+                    },
+                },
+            });
         labelValidation.SetBinding(Label.TextProperty, new Binding
         {
             Path = $"{nameof(EntryText)}.Errors",
+            Source = this,
             Converter = new FirstValidationErrorConverter(),
         });
 
@@ -290,8 +302,7 @@ public partial class LANBEROEntry234 : Border
     }
 
     /// <summary>
-    /// Copies the new text into EntryText and validates it; it is registered on no property here,
-    /// so Text changes do not reach EntryText through it.
+    /// Runs on every Text change: copies the new text into EntryText and validates it.
     /// </summary>
     private static void SetText(BindableObject bindable, object oldValue, object newValue)
     {

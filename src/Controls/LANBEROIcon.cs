@@ -9,8 +9,8 @@ public class LANBEROIcon : Border
     public readonly Image Icon;
 
     /// <summary>
-    /// Reads TintColor, Color and ImageSource while they still hold their defaults, so values set
-    /// later by the caller do not reach these settings.
+    /// Reads TintColor, Color and ImageSource while they still hold their defaults; values set
+    /// later reach the border, image and tint through LANBEROIconProperties' change callbacks.
     /// </summary>
     public LANBEROIcon()
     {
@@ -57,7 +57,7 @@ public class LANBEROIcon : Border
         };
 
         // The tint behaviour is attached only when the default tint is not Transparent; a
-        // TintColor set later does not add or remove it.
+        // TintColor set later adds or removes it.
         if (TintColor != Colors.Transparent)
         {
             Icon.Behaviors.Add(IconTintColorBehavior);
@@ -69,13 +69,12 @@ public class LANBEROIcon : Border
         GestureRecognizers.Add(tapGestureRecognizer);
         tapGestureRecognizer.NumberOfTapsRequired = 1;
         // Taps on a disabled control, or when the command is missing or refuses, do nothing.
-        // CanExecute is asked with null while Execute receives CommandParameter, so a command that
-        // checks its parameter gets different input in each call.
+        // CanExecute and Execute both receive CommandParameter.
         tapGestureRecognizer.Tapped += (s, e) =>
         {
             if (IsEnabled)
             {
-                if (Command?.CanExecute(null) is true)
+                if (Command?.CanExecute(CommandParameter) is true)
                 {
                     Command.Execute(CommandParameter);
                 }

@@ -54,12 +54,18 @@ public static class LANBEROIconProperties
                 var d = (LANBEROIcon)b;
                 d.TintColor = (Color)n;
                 // Transparent is the default and means no tint. The behaviour is attached only for
-                // any other colour, so an untinted icon keeps its own colours.
+                // any other colour, and removed again for Transparent, so an untinted icon keeps its
+                // own colours.
                 if (!Equals(d.TintColor, Colors.Transparent))
                 {
-                    // The colour is set on the behaviour before it is added to the image.
+                    // The colour is set on the behaviour before it is added to the image, once.
                     d.IconTintColorBehavior.SetValue(IconTintColorBehavior.TintColorProperty, d.TintColor);
-                    d.Icon.Behaviors.Add(d.IconTintColorBehavior);
+                    if (!d.Icon.Behaviors.Contains(d.IconTintColorBehavior))
+                        d.Icon.Behaviors.Add(d.IconTintColorBehavior);
+                }
+                else
+                {
+                    d.Icon.Behaviors.Remove(d.IconTintColorBehavior);
                 }
             });
 }

@@ -1,5 +1,6 @@
 using System.Globalization;
 using System.Reflection;
+using CommunityToolkit.Maui.Behaviors;
 using CommunityToolkit.Mvvm.Input;
 using LANBERO.Mobile.Infrastructure;
 using LANBERO.Mobile.Infrastructure.Common.Behaviors;
@@ -113,16 +114,49 @@ public class ControlTests(ApiFixture fixture)
         Assert.Equal((0, 1), (Grid.GetColumn(icon), Grid.GetColumn(entry)));
         Assert.Equal(GridLength.Auto, grid.ColumnDefinitions[0].Width);
 
+        var secondEntry = new LANBEROEntry();
+        Assert.Equal(GridLength.Auto, grid.ColumnDefinitions[0].Width);
+        Assert.NotSame(lanberoEntry.EntryText, secondEntry.EntryText);
+
         lanberoEntry.ShowIcon = false;
         Assert.False(icon.IsVisible);
         Assert.Equal((1, 0), (Grid.GetColumn(icon), Grid.GetColumn(entry)));
     }
 
     [Fact]
+    public async Task TheOtherEntryTakesThePagesBindingAndTypedTextAndShowsItsError()
+    {
+        await fixture.StartApp().Tap("Get Started");
+        var viewModel = AppInit.ServiceProvider.GetRequiredService<LoginViewModel>();
+        var bound = new LANBEROEntry234();
+        bound.SetBinding(LANBEROEntry234.EntryTextProperty, nameof(LoginViewModel.UserName));
+        _ = new ContentPage { BindingContext = viewModel, Content = new VerticalStackLayout { bound } };
+        Assert.Same(viewModel.UserName, bound.EntryText);
+        Assert.NotSame(new LANBEROEntry234().EntryText, new LANBEROEntry234().EntryText);
+
+        var label = bound.GetVisualTreeDescendants().OfType<Label>().Single();
+        Assert.False(label.IsVisible);
+        bound.GetVisualTreeDescendants().OfType<Entry>().Single().Text = "ada";
+
+        Assert.Equal("ada", viewModel.UserName.Value);
+        Assert.False(bound.IsValid);
+        Assert.True(label.IsVisible);
+        Assert.Equal("Please check email format", label.Text);
+    }
+
+    [Fact]
+    public async Task GetStyleFindsAnAppStyleAndGivesNullForAMissingKey()
+    {
+        await fixture.StartApp().Tap("Get Started");
+        Assert.NotNull(ResourceHelper.GetStyle(StyleKeys.CaptionStyle));
+        Assert.Null(ResourceHelper.GetStyle("NoSuchStyle"));
+    }
+
+    [Fact]
     public void LanberoIconRunsItsCommandOnlyWhenEnabledAndStrokesItsColour()
     {
         object? received = null;
-        var icon = new LANBEROIcon { Command = new RelayCommand<object>(p => received = p), CommandParameter = "profile", Color = Colors.Red };
+        var icon = new LANBEROIcon { Command = new RelayCommand<object>(p => received = p, p => p is not null), CommandParameter = "profile", Color = Colors.Red };
         var tap = icon.GestureRecognizers.OfType<TapGestureRecognizer>().Single();
         var sendTapped = typeof(TapGestureRecognizer).GetMethod("SendTapped", BindingFlags.Instance | BindingFlags.NonPublic)!;
         Assert.Equal(Colors.Red, ((SolidColorBrush)icon.Stroke).Color);
@@ -134,6 +168,10 @@ public class ControlTests(ApiFixture fixture)
         icon.IsEnabled = true;
         sendTapped.Invoke(tap, [icon, null]);
         Assert.Equal("profile", received);
+
+        icon.TintColor = Colors.Black;
+        icon.TintColor = Colors.Blue;
+        Assert.Equal(Colors.Blue, ((IconTintColorBehavior)Assert.Single(icon.Icon.Behaviors)).TintColor);
     }
 
     [Fact]

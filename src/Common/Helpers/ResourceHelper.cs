@@ -30,8 +30,8 @@ namespace LANBERO.Mobile.Infrastructure.Common.Helpers
         {
             if (string.IsNullOrEmpty(key)) return null;
             // Resolves through the whole application resource tree, unlike the color and double
-            // lookups.
-            return Microsoft.Maui.Controls.Application.Current?.Resources[key] as Style;
+            // lookups; a missing key gives null.
+            return Microsoft.Maui.Controls.Application.Current?.Resources.TryGetValue(key, out object style) == true ? style as Style : null;
         }
 
         public static Color GetColor(string resourceKey)

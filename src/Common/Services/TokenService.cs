@@ -59,8 +59,17 @@ namespace LANBERO.Mobile.Infrastructure.Common.Services
                 return string.Empty;
             }
 
-            // Check if the token requires refreshing
-            if (forceRefresh && RequiresRefresh(storedToken))
+            // Check if the token requires refreshing; a token that cannot be parsed yields empty.
+            bool requiresRefresh;
+            try
+            {
+                requiresRefresh = forceRefresh && RequiresRefresh(storedToken);
+            }
+            catch (Exception)
+            {
+                return string.Empty;
+            }
+            if (requiresRefresh)
             {
                 try
                 {
@@ -75,8 +84,8 @@ namespace LANBERO.Mobile.Infrastructure.Common.Services
                 }
                 catch (Exception)
                 {
-                    // Any refresh failure, including a parse error, yields an empty token; the
-                    // stored token is left unchanged.
+                    // Any refresh failure yields an empty token; the stored token is left
+                    // unchanged.
                     return string.Empty;
                 }
             }
