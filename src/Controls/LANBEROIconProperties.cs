@@ -61,7 +61,9 @@ public static class LANBEROIconProperties
                     // The colour is set on the behaviour before it is added to the image, once.
                     d.IconTintColorBehavior.SetValue(IconTintColorBehavior.TintColorProperty, d.TintColor);
                     if (!d.Icon.Behaviors.Contains(d.IconTintColorBehavior))
+                    {
                         d.Icon.Behaviors.Add(d.IconTintColorBehavior);
+                    }
                 }
                 else
                 {
