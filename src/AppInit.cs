@@ -1,6 +1,7 @@
 using System.Text.Json;
 using System.Runtime.ExceptionServices;
 using Microsoft.Extensions.DependencyInjection;
+using LANBERO.Mobile.Infrastructure.Common.Constants;
 using LANBERO.Mobile.Infrastructure.Common.Helpers;
 using LANBERO.Mobile.Infrastructure.Views;
 using LANBERO.Mobile.Infrastructure.Views.Identity;
@@ -37,12 +38,12 @@ namespace LANBERO.Mobile.Infrastructure
         {
             // Signed in only means the "hasAuth" entry is non-blank. The token itself is not
             // examined here.
-            return !string.IsNullOrWhiteSpace(await Storage.Get("hasAuth"));
+            return !string.IsNullOrWhiteSpace(await Storage.Get(AppUserConstants.AUTH_SET_KEY));
         }
 
         public static async Task<bool> SignOut()
         {
-            Storage.Delete("hasAuth");
+            Storage.Delete(AppUserConstants.AUTH_SET_KEY);
 
             Storage.RemoveToken();
             // Success is judged by re-reading the flag after the deletes, not by the deletes
@@ -61,7 +62,7 @@ namespace LANBERO.Mobile.Infrastructure
             {
                 // Precedence is the callback's page, then the page given to SetHomePage, then a
                 // container-built HomePage. A callback returning null falls through.
-                return authCallBack?.Invoke() ?? _homePage ?? serviceProvider.GetService<HomePage>(); ;
+                return authCallBack?.Invoke() ?? _homePage ?? serviceProvider.GetService<HomePage>();
             }
 
             return serviceProvider.GetService<OnBoardingPage>();
@@ -113,7 +114,7 @@ namespace LANBERO.Mobile.Infrastructure
                 return;
             }
 
-            Console.WriteLine(exception.Message.ToString());
+            Console.WriteLine(exception.Message);
         }
 
         private static void ShowErrorMessage(string message)

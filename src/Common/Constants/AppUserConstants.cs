@@ -3,7 +3,7 @@ namespace LANBERO.Mobile.Infrastructure.Common.Constants
     public class AppUserConstants
     {
         /// <summary>
-        /// Must match the literal keys used by Storage and TokenService.
+        /// SecureStorage keys of the access token and of the signed-in flag.
         /// </summary>
         public const string TOKEN_KEY = "access_token";
         public const string AUTH_SET_KEY = "hasAuth";

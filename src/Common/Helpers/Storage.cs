@@ -1,3 +1,5 @@
+using LANBERO.Mobile.Infrastructure.Common.Constants;
+
 namespace LANBERO.Mobile.Infrastructure.Common.Helpers
 {
     /// <summary>
@@ -10,7 +12,7 @@ namespace LANBERO.Mobile.Infrastructure.Common.Helpers
         /// </summary>
         public static async Task<string?> GetToken()
         {
-            return await SecureStorage.GetAsync("access_token");
+            return await SecureStorage.GetAsync(AppUserConstants.TOKEN_KEY);
         }
 
         public static async Task UpdateToken(string token)
@@ -18,12 +20,12 @@ namespace LANBERO.Mobile.Infrastructure.Common.Helpers
             if (string.IsNullOrWhiteSpace(token))
                 throw new ArgumentException("Value cannot be null or whitespace.", nameof(token));
 
-            await SecureStorage.SetAsync("access_token", token);
+            await SecureStorage.SetAsync(AppUserConstants.TOKEN_KEY, token);
         }
 
         public static bool RemoveToken()
         {
-            return SecureStorage.Remove("access_token");
+            return SecureStorage.Remove(AppUserConstants.TOKEN_KEY);
         }
 
         public static async Task<string?> Get(string key)

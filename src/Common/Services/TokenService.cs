@@ -1,6 +1,7 @@
 using MediatR;
 using System.IdentityModel.Tokens.Jwt;
 using LANBERO.Mobile.Application.UseCases.api.UserAuthentication.Commands;
+using LANBERO.Mobile.Infrastructure.Common.Constants;
 using LANBERO.Mobile.Infrastructure.Common.Helpers;
 using LANBERO.Shared.Models;
 
@@ -80,7 +81,7 @@ namespace LANBERO.Mobile.Infrastructure.Common.Services
                     await Storage.UpdateToken(storedToken);
                     // Store rejects whitespace, so UpdateToken throwing on an empty refreshed
                     // token lands in the catch below and returns empty.
-                    await Storage.Store("hasAuth", "true");
+                    await Storage.Store(AppUserConstants.AUTH_SET_KEY, "true");
                 }
                 catch (Exception)
                 {

@@ -3,6 +3,7 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using MediatR;
 using LANBERO.Mobile.Application.UseCases.api.UserAuthentication.Commands;
+using LANBERO.Mobile.Infrastructure.Common.Constants;
 using LANBERO.Mobile.Infrastructure.Common.Exceptions;
 using LANBERO.Mobile.Infrastructure.Common.Helpers;
 using LANBERO.Mobile.Infrastructure.Common.Validation;
@@ -79,7 +80,7 @@ public partial class LoginViewModel : ObservableObject
             // The token is written before the hasAuth flag. If storing the token throws, the flag
             // stays unset and the general alert is shown.
             await Storage.UpdateToken(context.Token);
-            await Storage.Store("hasAuth", "true");
+            await Storage.Store(AppUserConstants.AUTH_SET_KEY, "true");
 
             if (GoToHomePage is not null)
                 await GoToHomePage.Invoke();
