@@ -25,7 +25,7 @@ namespace LANBERO.Mobile.Infrastructure
             {
                 if(show)
                 {
-                    service?.ToggleSoftInput(ShowFlags.Forced, HideSoftInputFlags.None);
+                    service.ToggleSoftInput(ShowFlags.Forced, HideSoftInputFlags.None);
                     // The event fires after the request, whether or not the keyboard actually
                     // changed state.
                     KeyboardShown?.Invoke(this, new KeyboardHelperEventArgs { Visible = true });

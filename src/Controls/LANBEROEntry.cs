@@ -54,10 +54,9 @@ public partial class LANBEROEntry : Border
     private static void SetColumns(BindableObject bindable, object oldValue, object newValue)
     {
         var lanberoEntry = bindable as LANBEROEntry;
-        var columnDefinitions = (ColumnDefinitionCollection)newValue;
         if (lanberoEntry is not null)
         {
-            lanberoEntry.controlGrid.ColumnDefinitions = columnDefinitions;
+            lanberoEntry.controlGrid.ColumnDefinitions = (ColumnDefinitionCollection)newValue;
         }
     }
     
@@ -213,11 +212,11 @@ public partial class LANBEROEntry : Border
     /// </summary>
     private static void SetShowIcon(BindableObject bindable, object oldValue, object newValue)
     {
-        var entryIcon = bindable as LANBEROEntry;
-        if (entryIcon is not null)
+        var lanberoEntry = bindable as LANBEROEntry;
+        if (lanberoEntry is not null)
         {
-            entryIcon.icon.IsVisible = (bool)newValue;
-            entryIcon.SetDisplay();
+            lanberoEntry.icon.IsVisible = (bool)newValue;
+            lanberoEntry.SetDisplay();
         }
     }
     
@@ -238,8 +237,7 @@ public partial class LANBEROEntry : Border
     private static void SetIconHorizontalPosition(BindableObject bindable, object oldValue, object newValue)
     {
         LANBEROEntry entry = (LANBEROEntry)bindable;
-        IconHorizontalPosition value = (IconHorizontalPosition)newValue;
-        entry.IconHorizontalPosition = value;
+        entry.IconHorizontalPosition = (IconHorizontalPosition)newValue;
         entry.SetDisplay();
     }
 

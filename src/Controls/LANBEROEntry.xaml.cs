@@ -270,10 +270,9 @@ public partial class LANBEROEntry234 : Border
     private static void SetColumns(BindableObject bindable, object oldValue, object newValue)
     {
         var lanberoEntry = bindable as LANBEROEntry234;
-        var columns = (ColumnDefinitionCollection)newValue;
         if (lanberoEntry != null)
         {
-            lanberoEntry.controlGrid.ColumnDefinitions = columns;
+            lanberoEntry.controlGrid.ColumnDefinitions = (ColumnDefinitionCollection)newValue;
         }
     }
 
@@ -330,7 +329,7 @@ public partial class LANBEROEntry234 : Border
         if (lanberoEntry != null)
         {
             lanberoEntry.IconName = (string)newValue;
-            lanberoEntry.icon.Source = (string)lanberoEntry.IconName;
+            lanberoEntry.icon.Source = lanberoEntry.IconName;
         }
     }
 
@@ -346,7 +345,7 @@ public partial class LANBEROEntry234 : Border
     /// </summary>
     private static void SetPlaceholder(BindableObject bindable, object oldValue, object newValue)
     {
-        ((bindable as LANBEROEntry234).entry as Microsoft.Maui.Controls.Entry).Placeholder = (string)newValue;
+        (bindable as LANBEROEntry234).entry.Placeholder = (string)newValue;
     }
 
     public Microsoft.Maui.Keyboard Keyboard
@@ -357,7 +356,7 @@ public partial class LANBEROEntry234 : Border
 
     private static void SetKeyboard(BindableObject bindable, object oldValue, object newValue)
     {
-        ((bindable as LANBEROEntry234).entry as Microsoft.Maui.Controls.Entry).Keyboard = (Microsoft.Maui.Keyboard)newValue;
+        (bindable as LANBEROEntry234).entry.Keyboard = (Microsoft.Maui.Keyboard)newValue;
     }
 
     public bool IsPassword
@@ -396,8 +395,7 @@ public partial class LANBEROEntry234 : Border
     private static void SetIconHorizontalPosition(BindableObject bindable, object oldValue, object newValue)
     {
         var lanberoEntry = (LANBEROEntry234)bindable;
-        var iconHorizontalPosition = (IconHorizontalPosition)newValue;
-        lanberoEntry.IconHorizontalPosition = iconHorizontalPosition;
+        lanberoEntry.IconHorizontalPosition = (IconHorizontalPosition)newValue;
         lanberoEntry.SetDisplay();
     }
 

@@ -11,19 +11,19 @@ namespace LANBERO.Mobile.Infrastructure.Common.Converters
         {
             // Same rule as the font converter: one double parameter overrides tablet and desktop
             // alike.
-            if (value is double baseFontSize)
+            if (value is double baseSize)
             {
                 if (DeviceInfo.Idiom == DeviceIdiom.Phone)
                 {
-                    return baseFontSize;
+                    return baseSize;
                 }
-                else if (DeviceInfo.Idiom == DeviceIdiom.Tablet && parameter is double tabletFontSize)
+                else if (DeviceInfo.Idiom == DeviceIdiom.Tablet && parameter is double tabletSize)
                 {
-                    return tabletFontSize;
+                    return tabletSize;
                 }
-                else if (DeviceInfo.Idiom == DeviceIdiom.Desktop && parameter is double desktopFontSize)
+                else if (DeviceInfo.Idiom == DeviceIdiom.Desktop && parameter is double desktopSize)
                 {
-                    return desktopFontSize;
+                    return desktopSize;
                 }
             }
             return value;

@@ -9,8 +9,7 @@ namespace LANBERO.Mobile.Infrastructure.Common.Providers
         {
             get
             {
-                INavigation current = Microsoft.Maui.Controls.Application.Current.MainPage.Navigation;
-                return current;
+                return Microsoft.Maui.Controls.Application.Current.MainPage.Navigation;
             }
         }
     }
