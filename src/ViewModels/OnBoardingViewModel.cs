@@ -37,11 +37,9 @@ public partial class OnBoardingViewModel : ObservableObject
         if (OnboardingItems.Any())
         {
             using var timer = carouselTimer = new PeriodicTimer(TimeSpan.FromSeconds(5));
-            {
-                // Wraps around the slides: with three items, Position goes 1, 2, 0, 1.
-                while (await timer.WaitForNextTickAsync())
-                    Position = (Position + 1) % (OnboardingItems.Count);
-            }
+            // Wraps around the slides: with three items, Position goes 1, 2, 0, 1.
+            while (await timer.WaitForNextTickAsync())
+                Position = (Position + 1) % OnboardingItems.Count;
         }
     }
 

@@ -47,7 +47,7 @@ public partial class ForgotPasswordViewModel : ObservableObject
             
             // Navigation runs before the toast, so the toast appears over the verification page.
             if (GoToVerifyOtpPage is not null)
-                await GoToVerifyOtpPage.Invoke(email.Value);
+                await GoToVerifyOtpPage.Invoke(Email.Value);
 
             await Toast.Make("Reset code sent", CommunityToolkit.Maui.Core.ToastDuration.Short).Show();
         }

@@ -70,10 +70,10 @@ public partial class LoginViewModel : ObservableObject
         {
             // Both fields are validated before combining the results, so the password message
             // still shows when the email is invalid. Using && would skip it.
-            var v1 = UserName.Validate();
-            var v2 = Password.Validate();
+            var isUserNameValid = UserName.Validate();
+            var isPasswordValid = Password.Validate();
 
-            if (!(v1 && v2))
+            if (!(isUserNameValid && isPasswordValid))
                 return;
 
             var context = await sender.Send(new LoginUserCommand(UserName.Value, Password.Value), CancellationToken.None);

@@ -56,11 +56,11 @@ public partial class RegisterViewModel : ObservableObject
         try
         {
             // All three fields are validated first, so each shows its own message.
-            var v1 = FirstName.Validate();
-            var v2 = LastName.Validate();
-            var v3 = Email.Validate();
+            var isFirstNameValid = FirstName.Validate();
+            var isLastNameValid = LastName.Validate();
+            var isEmailValid = Email.Validate();
 
-            if (!(v1 && v2 && v3))
+            if (!(isFirstNameValid && isLastNameValid && isEmailValid))
                 return;
 
             await sender.Send(new RegisterUserCommand(FirstName.Value, LastName.Value, Email.Value), CancellationToken.None);

@@ -12,7 +12,7 @@ namespace LANBERO.Mobile.Infrastructure.ViewModels.Identity
     {
         private readonly ISender sender;
 
-        public event Func<string, string, Task> GotoResetPasswordPage;
+        public event Func<string, string, Task> GoToResetPasswordPage;
 
         private readonly char[] _specialChars = new char[] { '-', '<' };
 
@@ -93,9 +93,9 @@ namespace LANBERO.Mobile.Infrastructure.ViewModels.Identity
 
                 // Navigation happens only if the server call returned without throwing, and only
                 // when a page has subscribed to the event.
-                if (GotoResetPasswordPage != null)
+                if (GoToResetPasswordPage != null)
                 {
-                    await GotoResetPasswordPage(Email.Value, PinCode);
+                    await GoToResetPasswordPage(Email.Value, PinCode);
                 }
             }
             catch (InternetConnectionException)
@@ -115,21 +115,21 @@ namespace LANBERO.Mobile.Infrastructure.ViewModels.Identity
             FormatText(btnKey);
         }
 
-        private void FormatText(string str)
+        private void FormatText(string key)
         {
-            if (string.IsNullOrWhiteSpace(str)) return;
+            if (string.IsNullOrWhiteSpace(key)) return;
 
             // A key containing '-' or '<' counts as backspace; any other single character is
             // appended, so a multi-character key that is not a delete key is ignored.
-            var removeCode = !(str.IndexOfAny(_specialChars) == -1);
+            var removeCode = key.IndexOfAny(_specialChars) != -1;
 
             if (removeCode && PinCode.Length > 0)
             {
                 PinCode = PinCode.Remove(PinCode.Length - 1);
             }
-            else if (PinCode.Length <= 4 && str.Length <= 1 && !removeCode && PinCode.Length <= 3)
+            else if (key.Length <= 1 && !removeCode && PinCode.Length <= 3)
             {
-                PinCode += str;
+                PinCode += key;
             }
 
             // Runs after every key, even an ignored one or a backspace on an empty code, so the
@@ -137,13 +137,13 @@ namespace LANBERO.Mobile.Infrastructure.ViewModels.Identity
             ProcessCodeEntry();
         }
 
-        private string GetNumber(int x, int length)
+        private string GetNumber(int position, int length)
         {
-            if (x < length)
+            if (position < length)
             {
                 // A non-digit character, which the append branch does not filter out, still
                 // occupies its slot in PinCode but leaves its box blank.
-                if (int.TryParse(PinCode[x].ToString(), out int result))
+                if (int.TryParse(PinCode[position].ToString(), out int result))
                 {
                     return $"{result}";
                 }
@@ -158,8 +158,7 @@ namespace LANBERO.Mobile.Infrastructure.ViewModels.Identity
         /// </summary>
         private void ProcessCodeEntry()
         {
-            var passcode = PinCode;
-            var length = passcode.Length;
+            var length = PinCode.Length;
 
             for (int x = 0; x < 4; x++)
             {

@@ -19,10 +19,10 @@ public partial class VerifyOtpPage : ContentPage
 
 		// The handler is attached once per page instance and never detached, so the view model is
 		// expected to live as long as this page.
-		viewModel.GotoResetPasswordPage += ViewModelOnGotoResetPasswordPage;
+		viewModel.GoToResetPasswordPage += ViewModelOnGoToResetPasswordPage;
 	}
 
-	private async Task ViewModelOnGotoResetPasswordPage(string email, string code)
+	private async Task ViewModelOnGoToResetPasswordPage(string email, string code)
 	{
 		// The reset page comes from the container, and email and code are set before the push so
 		// it has them on first display.
