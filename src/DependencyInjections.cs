@@ -45,9 +45,9 @@ namespace LANBERO.Mobile.Infrastructure
              {
                  var clientFactory = c.GetRequiredService<IHttpClientFactory>();
                  var logger = c.GetRequiredService<ILogger<HttpClientService>>();
-                 var serializerOptions = c.GetRequiredService<IHttpClientServiceConverters>();
+                 var converters = c.GetRequiredService<IHttpClientServiceConverters>();
 
-                 return new HttpClientService(clientFactory, logger, serializerOptions, new JsonConverter[] { new FeaturesConverter() });
+                 return new HttpClientService(clientFactory, logger, converters, new JsonConverter[] { new FeaturesConverter() });
              });
 
              // Named clients are keyed by this string. A lookup under any other name gets none of
@@ -67,8 +67,8 @@ namespace LANBERO.Mobile.Infrastructure
                  {
                      // GetService returns null if TokenService is not registered. UseLANBEROMaui
                      // registers it as a singleton.
-                     var token = b.GetService<TokenService>();
-                     x.Add(new HeaderPropagationMessageHandler(new ApiHttpClientConfig() { InsertJwtToken = true, ClientName = "Additional Client" }, Connectivity.Current, token));
+                     var tokenService = b.GetService<TokenService>();
+                     x.Add(new HeaderPropagationMessageHandler(new ApiHttpClientConfig() { InsertJwtToken = true, ClientName = "Additional Client" }, Connectivity.Current, tokenService));
                  });
         }
 
@@ -116,12 +116,12 @@ namespace LANBERO.Mobile.Infrastructure
 
         public static void RegisterViews(MauiAppBuilder builder, string namespacePrefix, string classNamePostfix)
         {
-            var viewModelTypes = GetViewModelTypes(namespacePrefix, classNamePostfix);
+            var viewTypes = GetViewModelTypes(namespacePrefix, classNamePostfix);
 
-            foreach (var viewModelType in viewModelTypes)
+            foreach (var viewType in viewTypes)
             {
                 // Singleton, so one instance is shared by every page that resolves it.
-                builder.Services.AddSingleton(viewModelType);
+                builder.Services.AddSingleton(viewType);
             }
         }
 

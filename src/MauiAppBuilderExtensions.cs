@@ -39,7 +39,7 @@ namespace LANBERO.Mobile.Infrastructure
             builder.Services.AddTransient<ResetPasswordPage>();
             builder.Services.AddTransient<VerifyOtpPage>();
 
-            builder.Services.AddSingleton<INavigationService, Common.Providers.NavigationService>();
+            builder.Services.AddSingleton<INavigationService, NavigationService>();
             builder.Services.AddSingleton<IOnBoardingService, OnBoardingService>();
 
             // The header handler set up here resolves the TokenService registered above.

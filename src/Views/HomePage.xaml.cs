@@ -39,7 +39,7 @@ public partial class HomePage : ContentPage
         BindingContext = page.BindingContext;
     }
 
-    private async void OnCounterClicked(object? sender, EventArgs e)
+    private async void OnSignOutClicked(object? sender, EventArgs e)
     {
         await AppInit.SignOut();
         var currentApp = Microsoft.Maui.Controls.Application.Current;
