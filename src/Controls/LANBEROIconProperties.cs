@@ -51,23 +51,23 @@ public static class LANBEROIconProperties
             Colors.Transparent,
             propertyChanged: (b, _, n) =>
             {
-                var d = (LANBEROIcon)b;
-                d.TintColor = (Color)n;
+                var lanberoIcon = (LANBEROIcon)b;
+                lanberoIcon.TintColor = (Color)n;
                 // Transparent is the default and means no tint. The behaviour is attached only for
                 // any other colour, and removed again for Transparent, so an untinted icon keeps its
                 // own colours.
-                if (!Equals(d.TintColor, Colors.Transparent))
+                if (!Equals(lanberoIcon.TintColor, Colors.Transparent))
                 {
                     // The colour is set on the behaviour before it is added to the image, once.
-                    d.IconTintColorBehavior.SetValue(IconTintColorBehavior.TintColorProperty, d.TintColor);
-                    if (!d.Icon.Behaviors.Contains(d.IconTintColorBehavior))
+                    lanberoIcon.IconTintColorBehavior.SetValue(IconTintColorBehavior.TintColorProperty, lanberoIcon.TintColor);
+                    if (!lanberoIcon.Icon.Behaviors.Contains(lanberoIcon.IconTintColorBehavior))
                     {
-                        d.Icon.Behaviors.Add(d.IconTintColorBehavior);
+                        lanberoIcon.Icon.Behaviors.Add(lanberoIcon.IconTintColorBehavior);
                     }
                 }
                 else
                 {
-                    d.Icon.Behaviors.Remove(d.IconTintColorBehavior);
+                    lanberoIcon.Icon.Behaviors.Remove(lanberoIcon.IconTintColorBehavior);
                 }
             });
 }
