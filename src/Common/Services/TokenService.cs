@@ -60,19 +60,10 @@ namespace LANBERO.Mobile.Infrastructure.Common.Services
                 return string.Empty;
             }
 
-            // Check if the token requires refreshing; a token that cannot be parsed yields empty.
-            bool requiresRefresh;
             try
             {
-                requiresRefresh = forceRefresh && RequiresRefresh(storedToken);
-            }
-            catch (Exception)
-            {
-                return string.Empty;
-            }
-            if (requiresRefresh)
-            {
-                try
+                // Check if the token requires refreshing
+                if (forceRefresh && RequiresRefresh(storedToken))
                 {
                     // Execute the refresh logic if the access token requires a refresh
                     storedToken = await RefreshAccessTokenAsync(storedToken);
@@ -83,12 +74,12 @@ namespace LANBERO.Mobile.Infrastructure.Common.Services
                     // token lands in the catch below and returns empty.
                     await Storage.Store(AppUserConstants.AUTH_SET_KEY, "true");
                 }
-                catch (Exception)
-                {
-                    // Any refresh failure yields an empty token; the stored token is left
-                    // unchanged.
-                    return string.Empty;
-                }
+            }
+            catch (Exception)
+            {
+                // Any refresh failure, including a parse error, yields an empty token; the
+                // stored token is left unchanged.
+                return string.Empty;
             }
             return storedToken;
         }
